@@ -14,7 +14,6 @@ using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.ArcGlobe;
 using ESRI.ArcGIS.GlobeCore;
 using ESRI.ArcGIS.Controls;
-using ESRI.ArcGIS.ADF.COMSupport;
 
 using TDx.TDxInput;
 namespace ArcGIS3DxWare

@@ -14,6 +14,7 @@ using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Controls;
 
 using TDx.TDxInput;
+using IVector3D = TDx.TDxInput.IVector3D;
 
 namespace ArcGIS3DxWare
 {
@@ -467,7 +468,7 @@ namespace ArcGIS3DxWare
         private bool m_bPanning;
         private bool m_bZooming;
         private bool m_bRotating;
-        private bool m_bAtRest;
+        private bool m_bAtRest = true;
 
         private int m_offsetX;
         private int m_offsetY;

@@ -5,7 +5,6 @@ using stdole;
 
 using System.Diagnostics;
 
-using ESRI.ArcGIS.Desktop;
 using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.ADF.BaseClasses;
 using ESRI.ArcGIS.ADF.CATIDs;

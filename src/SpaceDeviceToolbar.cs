@@ -14,7 +14,6 @@ using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.ArcMapUI;
 using ESRI.ArcGIS.SystemUI;
-using ESRI.ArcGIS.ADF.COMSupport;
 using ESRI.ArcGIS.ADF.BaseClasses;
 using ESRI.ArcGIS.esriSystem;
 
