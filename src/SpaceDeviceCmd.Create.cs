@@ -1,5 +1,3 @@
-using System;
-
 using ESRI.ArcGIS.ArcGlobe;
 using ESRI.ArcGIS.ArcMapUI;
 using ESRI.ArcGIS.ArcScene;
