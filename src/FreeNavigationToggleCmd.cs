@@ -27,8 +27,8 @@ namespace ArcGIS3DxWare
     public sealed class FreeNavigationToggleCmd : BaseCommand
     {
         /// <summary>
-        /// Stays null unless the hook is a globe application or globe control, which keeps the
-        /// command disabled.
+        /// Stays null unless the hook is a globe application or globe control with an active
+        /// viewer, which keeps the command disabled.
         /// </summary>
         private IGlobeHookHelper m_globeHookHelper;
         #region COM Registration Function(s)
@@ -112,6 +112,7 @@ namespace ArcGIS3DxWare
                 m_globeHookHelper.Hook = hook;
                 if (m_globeHookHelper.ActiveViewer == null)
                 {
+                    m_globeHookHelper = null;
                     if (m_globeHookHelper == null)
                         this.m_enabled = false;
                     else

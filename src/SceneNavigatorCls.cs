@@ -641,7 +641,7 @@ namespace ArcGIS3DxWare
             angleDegreesNew = Rad2Deg(angleNew);
             // Refuses a step bigger than the remaining angle, since it would swing the sight line
             // through straight down.
-            if (Math.Abs(angle) < Math.Abs(angleRadians) && Math.Abs(angle) > Math.Abs(angleNew))
+            if (Math.Abs(angle) < Math.Abs(angleRadians) && angleNew < 0)
                 return false;
             double distanceObserver2Sphere = m_obsVect.Magnitude;
             m_rotationAxis.ConstructCrossProduct(m_camera.UpDirection, m_sightVect);

@@ -2,6 +2,7 @@ using System;
 using ESRI.ArcGIS.Analyst3D;
 using ESRI.ArcGIS.ArcGlobe;
 using ESRI.ArcGIS.ArcMapUI;
+using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.GlobeCore;
 using Xunit;
@@ -91,8 +92,15 @@ namespace ArcGIS3DxWare.Tests
             FreeNavigationToggleCmd mapToggle = new FreeNavigationToggleCmd();
             mapToggle.OnCreate(new MxApplicationClass());
             Assert.False(mapToggle.Enabled);
+            FreeNavigationToggleCmd noViewerToggle = new FreeNavigationToggleCmd();
+            noViewerToggle.OnCreate(new GlobeControlWithoutViewer());
+            Assert.False(noViewerToggle.Enabled);
 
             Key(2);
+            // A tilt towards straight down more than twice the remaining angle is refused
+            IPoint untilted = m_camera.Target;
+            Move(0, 0, 0, -1, 0, 0, 1);
+            AssertPoint(m_camera.Target, untilted.X, untilted.Y, untilted.Z);
             double[] before = Observer(m_camera);
             Move(0, 0, -100);
             double[] orbited = Observer(m_camera);
@@ -132,6 +140,11 @@ namespace ArcGIS3DxWare.Tests
             Move(1e-9, 0, 0);
             double scale = 0.4 / Math.Sqrt(1.01);
             AssertPoint(m_camera.Target, 1.5 - scale, 0, 0.1 * scale);
+        }
+
+        private class GlobeControlWithoutViewer : IGlobeControl
+        {
+            public IGlobe Globe => null;
         }
     }
 }
